@@ -168,20 +168,22 @@ namespace Memo
             }
         }
         /// <summary>
-        /// The new result overwrites the lowest slot and the array is re-sorted, which keeps the
+        /// A result above the lowest slot overwrites it and the array is re-sorted, which keeps the
         /// five highest scores. Example: adding 40 to {-1,-1,-1,-1,-1} gives {-1,-1,-1,-1,40}. A
-        /// score lower than every kept score is dropped after the sort, though GamesPlayed still
-        /// counts it.
+        /// score not above the lowest kept score is dropped, though GamesPlayed still counts it.
         /// </summary>
         public void AddResult(int score, DateTime date)
         {
             _gamesPlayed++;
-            Scores[0] = score;
-            Dates[0] = date;
+            if (score > Scores[0])
+            {
+                Scores[0] = score;
+                Dates[0] = date;
 
-            // Sorting with Scores as keys reorders Dates the same way, so each pair stays
-            // together.
-            Array.Sort(Scores, Dates);
+                // Sorting with Scores as keys reorders Dates the same way, so each pair stays
+                // together.
+                Array.Sort(Scores, Dates);
+            }
         }
         /// <summary>
         /// Returns the display text for slot i, with date and time in the current culture's short
