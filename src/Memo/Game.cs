@@ -175,15 +175,16 @@ namespace Memo
         public void AddResult(int score, DateTime date)
         {
             _gamesPlayed++;
-            if (score > Scores[0])
+            if (score <= Scores[0])
             {
-                Scores[0] = score;
-                Dates[0] = date;
-
-                // Sorting with Scores as keys reorders Dates the same way, so each pair stays
-                // together.
-                Array.Sort(Scores, Dates);
+                return;
             }
+            Scores[0] = score;
+            Dates[0] = date;
+
+            // Sorting with Scores as keys reorders Dates the same way, so each pair stays
+            // together.
+            Array.Sort(Scores, Dates);
         }
         /// <summary>
         /// Returns the display text for slot i, with date and time in the current culture's short

@@ -89,12 +89,6 @@ namespace PluginHost
             Dispatcher.RunUntilIdle();
         }
 
-        public void Click(UIElement element)
-        {
-            Dispatcher.Invoke(element.RaiseClick);
-            Dispatcher.RunUntilIdle();
-        }
-
         public void Enter(UIElement element)
         {
             Dispatcher.Invoke(element.RaiseMouseEnter);

@@ -96,15 +96,6 @@ namespace System.Windows
 
     public class SizeChangedEventArgs : RoutedEventArgs
     {
-        internal SizeChangedEventArgs(Size previousSize, Size newSize)
-        {
-            PreviousSize = previousSize;
-            NewSize = newSize;
-        }
-
-        public Size PreviousSize { get; private set; }
-
-        public Size NewSize { get; private set; }
     }
 
     public class DependencyProperty
@@ -267,12 +258,11 @@ namespace System.Windows
             }
             if (size.Width != ActualWidth || size.Height != ActualHeight)
             {
-                var args = new SizeChangedEventArgs(new Size(ActualWidth, ActualHeight), size);
                 changes.Add(delegate
                 {
                     if (SizeChanged != null)
                     {
-                        SizeChanged(this, args);
+                        SizeChanged(this, new SizeChangedEventArgs());
                     }
                 });
             }
