@@ -58,7 +58,7 @@ namespace PluginHost
             string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             string command = words.FirstOrDefault();
             string address = string.Join(" ", words.Skip(1));
-            UIElement element = Find(address);
+            UIElement element = address == "" ? null : Find(address);
             if (command == "show" && address == "")
             {
                 foreach (UIElement root in Roots())
