@@ -99,8 +99,6 @@ namespace PathGeneration
                     RadiusY = 0.0525f,
                 });
 
-            cleff.Figures.Add(path);
-
             gg.Children.Add(new EllipseGeometry()
                 {
                     Center = new Point(0.6f, -0.10f),

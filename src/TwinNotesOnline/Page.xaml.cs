@@ -90,6 +90,12 @@ namespace TwinNotesOnline
         {
             YourScoreIs.Visibility = System.Windows.Visibility.Collapsed;
             _PairMatched = 0;
+            // A pair still being judged, a pick and a lowered move's value belong to the old deal.
+            timer1.Stop();
+            _selected1 = -1;
+            _selected2 = -1;
+            _scoreForMove = 20;
+            UnblockCards();
             _score = 0;
             Score.Text = "0";
 

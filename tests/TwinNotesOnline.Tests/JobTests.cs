@@ -225,6 +225,20 @@ namespace TwinNotesOnline.Tests
             Assert.Equal("0", m_Page.Score.Text);
             Assert.All(Cards, c => Assert.Equal(Visibility.Visible, c.Visibility));
             Assert.NotEqual(deal, string.Join(" ", Cards.Select(c => Name(c) + c.IsNoteVisible)));
+
+            // Neither a pair being judged, nor a pick, nor a lowered move's value goes on into the next deal.
+            Click(Written[1]);
+            Click(Twin(Written[2]));
+            m_Host.Execute("click New Game");
+            Assert.All(Cards, c => Assert.True(c.Hoverable));
+            Click(Written[0]);
+            Click(Written[1]);
+            m_Host.Execute("click New Game");
+            Card hidden = Twin(Written[0]);
+            Click(hidden);
+            Assert.Equal(Colors.Yellow, Stroke(hidden));
+            Click(Twin(hidden));
+            Assert.Equal("20", m_Page.Score.Text);
         }
 
         [Fact]
