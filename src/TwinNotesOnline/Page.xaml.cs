@@ -25,7 +25,7 @@ namespace TwinNotesOnline
         private Int32 _selected2 = -1;
         /// <summary>
         /// Points the next matched pair earns; starts at 20, drops on changed choices and misses,
-        /// resets after a match.
+        /// resets after a match and at each new deal.
         /// </summary>
         private Int32 _scoreForMove = 20;
         private int falseMoves;
