@@ -99,21 +99,21 @@ namespace TwinNotesOnline
             _score = 0;
             Score.Text = "0";
 
-            List<int> masterColors = new List<int>();
+            List<int> ids = new List<int>();
 
             for (Int32 i = 0; i < 30; i++)
             {
-                masterColors.Add(i);
+                ids.Add(i);
             }
 
             // Each id 0..29 is drawn once, giving a uniform shuffle.
-            List<int> suffledColors = new List<int>();
+            List<int> shuffledIds = new List<int>();
             Random r = new Random();
-            while (masterColors.Count > 0)
+            while (ids.Count > 0)
             {
-                int Selector = r.Next(masterColors.Count);
-                suffledColors.Add(masterColors[Selector]);
-                masterColors.RemoveAt(Selector);
+                int Selector = r.Next(ids.Count);
+                shuffledIds.Add(ids[Selector]);
+                ids.RemoveAt(Selector);
             }
 
             Int32 cardId = 0;
@@ -128,9 +128,9 @@ namespace TwinNotesOnline
                     card.Visibility = Visibility.Visible;
                     // Id >> 1 gives 0..14, shared by two ids; split into note (0..6) and octave
                     // (0..2). The low bit decides written or hidden, so each pair has one of each.
-                    card.Note = (Notes) ((suffledColors[cardId] >> 1) % 7);
-                    card.Octave = (suffledColors[cardId] >> 1) / 7;
-                    card.IsNoteVisible = (suffledColors[cardId] & 1) == 0;
+                    card.Note = (Notes) ((shuffledIds[cardId] >> 1) % 7);
+                    card.Octave = (shuffledIds[cardId] >> 1) / 7;
+                    card.IsNoteVisible = (shuffledIds[cardId] & 1) == 0;
                     card.Tag = cardId;
                     cardId++;
                     card.Update();
@@ -351,26 +351,26 @@ namespace TwinNotesOnline
 
         private void Scores_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Scores htp = new Scores();
-            htp.ScoresPopup.Opacity = 0;
-            htp.ScoresBorder.Opacity = 0;
-            htp.ScoresPopup.IsOpen = true;
+            Scores scores = new Scores();
+            scores.ScoresPopup.Opacity = 0;
+            scores.ScoresBorder.Opacity = 0;
+            scores.ScoresPopup.IsOpen = true;
 
             StatisticsValue stat = Game.Instance.GetStatistics();
 
-            htp.GamesPlayed.Text = string.Format("  Games played: {0}", stat.GamesPlayed);
+            scores.GamesPlayed.Text = string.Format("  Games played: {0}", stat.GamesPlayed);
             // Statistics are read from index 4 down to 0, so the best entry is taken to be last.
-            htp.Result1.Text = string.Format(" 1. {0}", stat[4]);
-            htp.Result2.Text = string.Format(" 2. {0}", stat[3]);
-            htp.Result3.Text = string.Format(" 3. {0}", stat[2]);
-            htp.Result4.Text = string.Format(" 4. {0}", stat[1]);
-            htp.Result5.Text = string.Format(" 5. {0}", stat[0]);
+            scores.Result1.Text = string.Format(" 1. {0}", stat[4]);
+            scores.Result2.Text = string.Format(" 2. {0}", stat[3]);
+            scores.Result3.Text = string.Format(" 3. {0}", stat[2]);
+            scores.Result4.Text = string.Format(" 4. {0}", stat[1]);
+            scores.Result5.Text = string.Format(" 5. {0}", stat[0]);
 
             this.Dispatcher.BeginInvoke(delegate()
             {
-                htp.ScoresPopup.HorizontalOffset = (Width - htp.ScoresBorder.ActualWidth) / 2;
-                htp.ScoresPopup.VerticalOffset = (Height - htp.ScoresBorder.ActualHeight) / 2;
-                htp.ScoresBorder.Opacity = 100;
+                scores.ScoresPopup.HorizontalOffset = (Width - scores.ScoresBorder.ActualWidth) / 2;
+                scores.ScoresPopup.VerticalOffset = (Height - scores.ScoresBorder.ActualHeight) / 2;
+                scores.ScoresBorder.Opacity = 100;
             });
         }
 
