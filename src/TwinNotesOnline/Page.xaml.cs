@@ -187,7 +187,6 @@ namespace TwinNotesOnline
           }
 
 
-            bool WaitSelectionCards = false;
             if (_selected1 != -1 && _selected2 != -1)
             {
                 // Hover is off for all cards until the timer ends the judgment.
@@ -214,14 +213,11 @@ namespace TwinNotesOnline
                 }
             }
 
-            if (!WaitSelectionCards)
+            // Replacing a choice in either slot costs one point of the move value, never below
+            // zero.
+            if (ChangingSelection && _scoreForMove > 0)
             {
-                // Replacing a choice in either slot costs one point of the move value, never below
-                // zero.
-                if (ChangingSelection && _scoreForMove > 0)
-                {
-                    _scoreForMove--;
-                }
+                _scoreForMove--;
             }
         }
 
