@@ -43,8 +43,6 @@ namespace TwinNotesOnline
                 myStoryboard.Stop();
             };
 
-            var pathFigure = new PathFigure();
-
             var gg = new GeometryGroup();
             gg.Children.Add(PathGenerator.GetStaff());
             gg.Children.Add(PathGenerator.GetTrebleCleff());
