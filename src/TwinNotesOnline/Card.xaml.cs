@@ -17,7 +17,7 @@ namespace TwinNotesOnline
         private Path lowShortLine = new Path();
         private Path highShortLine = new Path();
         private Path highShortLine2 = new Path();
-        private ScaleTransform scaleTransorm = new ScaleTransform();
+        private ScaleTransform scaleTransform = new ScaleTransform();
         /// <summary>
         /// Vertical offset of the whole note in staff units; X of 1 places the head where the
         /// ledger lines span 0.9 to 1.5.
@@ -57,7 +57,7 @@ namespace TwinNotesOnline
             // Shift and scale are applied in this order, so the shift is in staff units before
             // scaling to pixels.
             group.Children.Add(new TranslateTransform() { X = 0.4, Y = -1.8 });
-            group.Children.Add(scaleTransorm);
+            group.Children.Add(scaleTransform);
             gg.Transform = group;
 
 
@@ -114,9 +114,9 @@ namespace TwinNotesOnline
             // 130 gives dim 50, scale 48, keeping lines on whole pixels.
             double dim = availableSize.Width / 2.6;
 
-            scaleTransorm.ScaleX = (Int32)(dim / 4) * 4;
+            scaleTransform.ScaleX = (Int32)(dim / 4) * 4;
             // Negative Y flips the geometry so larger staff coordinates go up the screen.
-            scaleTransorm.ScaleY = -(Int32)(dim / 4) * 4;
+            scaleTransform.ScaleY = -(Int32)(dim / 4) * 4;
 
             return base.MeasureOverride(availableSize);
         }
@@ -190,8 +190,8 @@ namespace TwinNotesOnline
         {
             var dim = LayoutRoot.ActualWidth / 2.6;
 
-            scaleTransorm.ScaleX = (Int32)(dim / 4) * 4;
-            scaleTransorm.ScaleY = -(Int32)(dim / 4) * 4;
+            scaleTransform.ScaleX = (Int32)(dim / 4) * 4;
+            scaleTransform.ScaleY = -(Int32)(dim / 4) * 4;
 
             // Overrides the 0.02 set in the constructor once the card is sized.
             var strokeThickness = Staff.StrokeThickness = 2;
