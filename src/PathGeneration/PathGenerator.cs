@@ -74,20 +74,20 @@ namespace PathGeneration
 
             var cleff = new PathGeometry();
 
-            PathFigure path = new PathFigure();
-            path.MoveTo(0.058f, 0.075f);
-            path.CurveTo(0.115f, 0.053f, 0.108f, 0.145f, 0.223f, 0.098f);
-            path.CurveTo(0.292f, 0.052f, 0.278f, -0.057f, 0.173f, -0.072f);
-            path.CurveTo(0.085f, -0.080f, 0.003f, -0.018f, 0.007f, 0.098f);
-            path.CurveTo(0.045f, 0.262f, 0.238f, 0.288f, 0.343f, 0.250f);
-            path.CurveTo(0.492f, 0.192f, 0.532f, 0.067f, 0.517f, -0.047f);
-            path.CurveTo(0.497f, -0.292f, 0.072f, -0.522f, 0.017f, -0.535f);
-            path.LineTo(0.007f, -0.512f);
-            path.CurveTo(0.127f, -0.452f, 0.302f, -0.342f, 0.367f, -0.152f);
-            path.CurveTo(0.437f, 0.045f, 0.377f, 0.187f, 0.275f, 0.227f);
-            path.CurveTo(0.128f, 0.267f, 0.012f, 0.165f, 0.062f, 0.075f);
+            PathFigure body = new PathFigure();
+            body.MoveTo(0.058f, 0.075f);
+            body.CurveTo(0.115f, 0.053f, 0.108f, 0.145f, 0.223f, 0.098f);
+            body.CurveTo(0.292f, 0.052f, 0.278f, -0.057f, 0.173f, -0.072f);
+            body.CurveTo(0.085f, -0.080f, 0.003f, -0.018f, 0.007f, 0.098f);
+            body.CurveTo(0.045f, 0.262f, 0.238f, 0.288f, 0.343f, 0.250f);
+            body.CurveTo(0.492f, 0.192f, 0.532f, 0.067f, 0.517f, -0.047f);
+            body.CurveTo(0.497f, -0.292f, 0.072f, -0.522f, 0.017f, -0.535f);
+            body.LineTo(0.007f, -0.512f);
+            body.CurveTo(0.127f, -0.452f, 0.302f, -0.342f, 0.367f, -0.152f);
+            body.CurveTo(0.437f, 0.045f, 0.377f, 0.187f, 0.275f, 0.227f);
+            body.CurveTo(0.128f, 0.267f, 0.012f, 0.165f, 0.062f, 0.075f);
 
-            cleff.Figures.Add(path);
+            cleff.Figures.Add(body);
             gg.Children.Add(cleff);
 
             // The dots sit at x 0.6, right of the curl, at y 0.10 and y -0.10, one on each side of
