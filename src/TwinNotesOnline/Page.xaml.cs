@@ -29,7 +29,7 @@ namespace TwinNotesOnline
         /// </summary>
         private Int32 _scoreForMove = 20;
         private int falseMoves;
-        private bool status;
+        private bool _isMatch;
         private MediaElement mediaElement = new MediaElement();
         private StreamResourceInfo Gres;
         private Int32 TimerTicks;
@@ -203,13 +203,13 @@ namespace TwinNotesOnline
                 {
                     timer1.Start();
                     TimerTicks = 0;
-                    status = true;
+                    _isMatch = true;
                 }
                 else
                 {
                     timer1.Start();
                     TimerTicks = 0;
-                    status = false;
+                    _isMatch = false;
                 }
             }
 
@@ -233,7 +233,7 @@ namespace TwinNotesOnline
 
                 Card card2 = _cards[_selected2];
 
-                if (status)
+                if (_isMatch)
                 {
                     card1.Visibility = System.Windows.Visibility.Collapsed;
                     card2.Visibility = System.Windows.Visibility.Collapsed;
